@@ -254,12 +254,18 @@ namespace ValnoDor
                 catch (Exception ex)
                 {
                     // Any exception from DoInstall ends up here. The error is shown on the UI
-                    // thread and the wizard closes, so there is no retry.
-                    BeginInvoke((MethodInvoker)delegate
+                    // thread and the wizard closes, so there is no retry. If the window was closed
+                    // mid-install, BeginInvoke throws InvalidOperationException: with no window left
+                    // to tell, the worker just ends instead of crashing the process.
+                    try
                     {
-                        MessageBox.Show(this, "安装失败：" + ex.Message, "欲盾电脑管家", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                        Close();
-                    });
+                        BeginInvoke((MethodInvoker)delegate
+                        {
+                            MessageBox.Show(this, "安装失败：" + ex.Message, "欲盾电脑管家", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            Close();
+                        });
+                    }
+                    catch (InvalidOperationException) { }
                 }
             });
             // As a background thread, it will not keep the process alive if the window is closed
