@@ -66,7 +66,8 @@ namespace ValnoDor
             {
                 // Height - 1 puts the divider on the last pixel row inside the header; a y of
                 // Height would fall outside the panel and not be drawn.
-                e.Graphics.DrawLine(new Pen(Ui.Border), 0, header.Height - 1, header.Width, header.Height - 1);
+                using (Pen divider = new Pen(Ui.Border))
+                    e.Graphics.DrawLine(divider, 0, header.Height - 1, header.Width, header.Height - 1);
             };
             BrandShield mark = new BrandShield();
             mark.Location = new Point(28, 16);
@@ -83,7 +84,8 @@ namespace ValnoDor
             Panel footer = new Panel { Dock = DockStyle.Bottom, Height = 76, BackColor = Color.White };
             footer.Paint += delegate(object s, PaintEventArgs e)
             {
-                e.Graphics.DrawLine(new Pen(Ui.Border), 0, 0, footer.Width, 0);
+                using (Pen divider = new Pen(Ui.Border))
+                    e.Graphics.DrawLine(divider, 0, 0, footer.Width, 0);
             };
 
             btnInstall = new GreenButton("立即安装") { Size = new Size(148, 42) };
@@ -319,7 +321,8 @@ namespace ValnoDor
             Panel header = new Panel { Dock = DockStyle.Top, Height = 88, BackColor = Color.White };
             header.Paint += delegate(object s, PaintEventArgs e)
             {
-                e.Graphics.DrawLine(new Pen(Ui.Border), 0, header.Height - 1, header.Width, header.Height - 1);
+                using (Pen divider = new Pen(Ui.Border))
+                    e.Graphics.DrawLine(divider, 0, header.Height - 1, header.Width, header.Height - 1);
             };
             BrandShield mark = new BrandShield();
             mark.Location = new Point(28, 16);
@@ -344,7 +347,8 @@ namespace ValnoDor
             Panel footer = new Panel { Dock = DockStyle.Bottom, Height = 76, BackColor = Color.White };
             footer.Paint += delegate(object s, PaintEventArgs e)
             {
-                e.Graphics.DrawLine(new Pen(Ui.Border), 0, 0, footer.Width, 0);
+                using (Pen divider = new Pen(Ui.Border))
+                    e.Graphics.DrawLine(divider, 0, 0, footer.Width, 0);
             };
             OutlineButton close = new OutlineButton("关闭") { Size = new Size(110, 42) };
             // Uses the same right-aligned rule as SetupForm's Install button. At 560 wide and 110
