@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
