@@ -336,11 +336,11 @@ namespace ValnoDor
             Label msg = new Label { Text = "无法继续安装", Font = new Font("Microsoft YaHei UI", 14F, FontStyle.Bold), ForeColor = Ui.Dark, AutoSize = true, Location = new Point(120, 48) };
             // A MaximumSize height of 0 means no height limit. With AutoSize, the label wraps at
             // 400 pixels wide and grows downward.
-            Label sub2 = new Label { Text = "计算机上已有欲盾电脑管家，安装程序无法进行", Font = new Font("Microsoft YaHei UI", 10.5F), ForeColor = Color.FromArgb(35, 40, 45), AutoSize = true, MaximumSize = new Size(400, 0), Location = new Point(122, 88) };
+            Label reason = new Label { Text = "计算机上已有欲盾电脑管家，安装程序无法进行", Font = new Font("Microsoft YaHei UI", 10.5F), ForeColor = Color.FromArgb(35, 40, 45), AutoSize = true, MaximumSize = new Size(400, 0), Location = new Point(122, 88) };
             Label hint = new Label { Text = "如需重新安装，请先卸载现有版本后再运行本安装程序。", ForeColor = Ui.Gray, AutoSize = true, Location = new Point(122, 132) };
             content.Controls.Add(warn);
             content.Controls.Add(msg);
-            content.Controls.Add(sub2);
+            content.Controls.Add(reason);
             content.Controls.Add(hint);
 
             Panel footer = new Panel { Dock = DockStyle.Bottom, Height = 76, BackColor = Color.White };
